@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
-using System.Web.Script.Serialization;
 using System.Windows.Forms;
 namespace CueInstaller {
  sealed class InstallerArtwork:Control{ bool compact;
