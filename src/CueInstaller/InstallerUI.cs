@@ -11,21 +11,21 @@ namespace CueInstaller {
  sealed class InstallerArtwork:Control{ bool compact;
   internal bool Compact{ get{ return compact; } set{ if(compact==value) return; compact=value; Invalidate(); } }
   internal InstallerArtwork(){ TabStop=false; AccessibleName="Cue"; SetStyle(ControlStyles.UserPaint|ControlStyles.ResizeRedraw|ControlStyles.AllPaintingInWmPaint|ControlStyles.OptimizedDoubleBuffer,true); }
-  protected override void OnPaint(PaintEventArgs e){ Graphics x=e.Graphics; x.SmoothingMode=SmoothingMode.AntiAlias; x.Clear(Color.White);
-   x.ScaleTransform(Width/800f,Width/800f);
-   Glow(x,new Rectangle(-170,-35,720,300),Color.FromArgb(232,232,232));
-   Glow(x,new Rectangle(355,-35,620,300),Color.FromArgb(246,246,246));
-   float scale=Compact?.72f:1f; x.ScaleTransform(scale,scale); float left=Compact?150:0;
-   using(SolidBrush shadow=new SolidBrush(Color.FromArgb(25,0,0,0))) RoundedFill(x,shadow,new RectangleF(176+left,62,448,188),22);
-   using(SolidBrush surface=new SolidBrush(Color.FromArgb(239,255,255,255))) RoundedFill(x,surface,new RectangleF(168+left,54,448,188),22);
-   using(SolidBrush card=new SolidBrush(Color.FromArgb(246,246,246))) RoundedFill(x,card,new RectangleF(187+left,74,92,148),13);
-   using(SolidBrush dot=new SolidBrush(Color.FromArgb(22,22,22))) x.FillEllipse(dot,204+left,92,20,20);
-    using(SolidBrush rule=new SolidBrush(Color.FromArgb(215,215,215))){ for(int i=0;i<4;i++) RoundedFill(x,rule,new RectangleF(204+left,132+i*22,56,7),3);
-     RoundedFill(x,rule,new RectangleF(310+left,88,210,10),5); RoundedFill(x,rule,new RectangleF(310+left,111,266,8),4); RoundedFill(x,rule,new RectangleF(310+left,133,235,8),4); }
-    using(SolidBrush toggle=new SolidBrush(Color.FromArgb(250,250,250))) RoundedFill(x,toggle,new RectangleF(306+left,166,270,48),15);
-    using(SolidBrush selected=new SolidBrush(Color.FromArgb(58,58,58))) x.FillEllipse(selected,532+left,176,28,28);
-   x.ResetTransform();
-   using(LinearGradientBrush fade=new LinearGradientBrush(new Rectangle(0,Height-80,Width,80),Color.FromArgb(0,255,255,255),Color.White,90)) x.FillRectangle(fade,0,Height-80,Width,80); }
+  protected override void OnPaint(PaintEventArgs e){ Graphics graphics=e.Graphics; graphics.SmoothingMode=SmoothingMode.AntiAlias; graphics.Clear(Color.White);
+   graphics.ScaleTransform(Width/800f,Width/800f);
+   Glow(graphics,new Rectangle(-170,-35,720,300),Color.FromArgb(232,232,232));
+   Glow(graphics,new Rectangle(355,-35,620,300),Color.FromArgb(246,246,246));
+   float scale=Compact?.72f:1f; graphics.ScaleTransform(scale,scale); float left=Compact?150:0;
+   using(SolidBrush shadow=new SolidBrush(Color.FromArgb(25,0,0,0))) RoundedFill(graphics,shadow,new RectangleF(176+left,62,448,188),22);
+   using(SolidBrush surface=new SolidBrush(Color.FromArgb(239,255,255,255))) RoundedFill(graphics,surface,new RectangleF(168+left,54,448,188),22);
+   using(SolidBrush card=new SolidBrush(Color.FromArgb(246,246,246))) RoundedFill(graphics,card,new RectangleF(187+left,74,92,148),13);
+   using(SolidBrush dot=new SolidBrush(Color.FromArgb(22,22,22))) graphics.FillEllipse(dot,204+left,92,20,20);
+    using(SolidBrush rule=new SolidBrush(Color.FromArgb(215,215,215))){ for(int i=0;i<4;i++) RoundedFill(graphics,rule,new RectangleF(204+left,132+i*22,56,7),3);
+     RoundedFill(graphics,rule,new RectangleF(310+left,88,210,10),5); RoundedFill(graphics,rule,new RectangleF(310+left,111,266,8),4); RoundedFill(graphics,rule,new RectangleF(310+left,133,235,8),4); }
+    using(SolidBrush toggle=new SolidBrush(Color.FromArgb(250,250,250))) RoundedFill(graphics,toggle,new RectangleF(306+left,166,270,48),15);
+    using(SolidBrush selected=new SolidBrush(Color.FromArgb(58,58,58))) graphics.FillEllipse(selected,532+left,176,28,28);
+   graphics.ResetTransform();
+   using(LinearGradientBrush fade=new LinearGradientBrush(new Rectangle(0,Height-80,Width,80),Color.FromArgb(0,255,255,255),Color.White,90)) graphics.FillRectangle(fade,0,Height-80,Width,80); }
   static void Glow(Graphics graphics,Rectangle bounds,Color color){ using(GraphicsPath path=new GraphicsPath()){ path.AddEllipse(bounds); using(PathGradientBrush brush=new PathGradientBrush(path)){ brush.CenterColor=color; brush.SurroundColors=new[]{Color.FromArgb(0,color)}; graphics.FillPath(brush,path);} } }
   static void RoundedFill(Graphics graphics,Brush brush,RectangleF bounds,float radius){ using(GraphicsPath path=new GraphicsPath()){ float r=radius*2; path.AddArc(bounds.X,bounds.Y,r,r,180,90); path.AddArc(bounds.Right-r,bounds.Y,r,r,270,90); path.AddArc(bounds.Right-r,bounds.Bottom-r,r,r,0,90); path.AddArc(bounds.X,bounds.Bottom-r,r,r,90,90); path.CloseFigure(); graphics.FillPath(brush,path); } }
  }
